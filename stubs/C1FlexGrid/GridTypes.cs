@@ -10,14 +10,14 @@ using System.Windows.Forms;
 namespace C1.Win.C1FlexGrid
 {
     public enum AllowDraggingEnum { None }
-    public enum AllowResizingEnum { None, Columns }
+    public enum AllowResizingEnum { Columns }
     public enum AllowSortingEnum { None, SingleColumn }
     public enum HighLightEnum { WithFocus }
     public enum ShowButtonsEnum { WhenEditing }
     [Flags]
     public enum ClearFlags { Content = 1 }
     [Flags]
-    public enum SortFlags { None = 0, Ascending = 1, Descending = 2 }
+    public enum SortFlags { Ascending = 1, Descending = 2 }
 
     /// <summary>
     /// An editor that the grid hosts in a cell while it is edited.
@@ -103,7 +103,11 @@ namespace C1.Win.C1FlexGrid
     /// </summary>
     public class RowCollection
     {
-        internal List<Row> Items = new List<Row>();
+        internal List<Row> Items
+        {
+            get { return this._items; }
+        }
+        private List<Row> _items = new List<Row>();
 
         public int Count
         {
