@@ -204,8 +204,8 @@ namespace C1.Win.C1FlexGrid
         /// </summary>
         public bool Contains(int row, int col)
         {
-            return row >= Math.Min(this._row1, this._row2) && row <= Math.Max(this._row1, this._row2)
-                && col >= Math.Min(this._col1, this._col2) && col <= Math.Max(this._col1, this._col2);
+            CellRange range = this.Normalized();
+            return row >= range._row1 && row <= range._row2 && col >= range._col1 && col <= range._col2;
         }
 
         /// <summary>
@@ -213,13 +213,21 @@ namespace C1.Win.C1FlexGrid
         /// </summary>
         public void Clear(ClearFlags flags)
         {
-            for (int r = Math.Max(Math.Min(this._row1, this._row2), 0); r <= Math.Max(this._row1, this._row2); r++)
+            CellRange range = this.Normalized();
+            for (int r = Math.Max(range._row1, 0); r <= range._row2; r++)
             {
-                for (int c = Math.Max(Math.Min(this._col1, this._col2), 0); c <= Math.Max(this._col1, this._col2); c++)
+                for (int c = Math.Max(range._col1, 0); c <= range._col2; c++)
                 {
                     this._grid[r, c] = null;
                 }
             }
+        }
+
+        private CellRange Normalized()
+        {
+            CellRange range = new CellRange(this._grid, this._row1, this._col1, this._row2, this._col2);
+            range.Normalize();
+            return range;
         }
     }
 
