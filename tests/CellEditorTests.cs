@@ -38,6 +38,7 @@ namespace NorroRio.ComponentOne.Controls.Tests
             Assert.Equal("B201", grid[1, 0]);
             Edit(grid, 1, 0, "X", Keys.Escape);
             Assert.Equal("B201", grid[1, 0]);
+            Assert.Equal("B201", ((TextCellEditor)grid.Cols[0].Editor).C1EditorFormat(grid[1, 0], null));
         }
 
         [Fact]
@@ -52,6 +53,7 @@ namespace NorroRio.ComponentOne.Controls.Tests
             Assert.Equal(42, grid[1, 2]);
             Edit(grid, 1, 3, "7", Keys.Escape);
             Assert.Equal(-12.5m, grid[1, 3]);
+            Assert.Equal("1,234.50", ((NumericCellEditor)grid.Cols[3].Editor).C1EditorFormat(1234.5m, "N2"));
         }
 
         [Fact]

@@ -359,7 +359,9 @@ namespace C1.Win.C1FlexGrid
                     bool selected = !header && selection.Contains(r, c);
                     object value = this[r, c];
                     IFormattable formattable = value as IFormattable;
-                    string text = !header && formattable != null && this._cols[c].Format != null
+                    IC1EmbeddedEditor editor = this._cols[c].Editor as IC1EmbeddedEditor;
+                    string text = !header && editor != null ? editor.C1EditorFormat(value, this._cols[c].Format)
+                        : !header && formattable != null && this._cols[c].Format != null
                         ? formattable.ToString(this._cols[c].Format, CultureInfo.CurrentCulture)
                         : Convert.ToString(value);
                     e.Graphics.FillRectangle(header ? SystemBrushes.Control : selected ? SystemBrushes.Highlight : SystemBrushes.Window, rc);
