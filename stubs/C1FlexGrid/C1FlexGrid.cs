@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
@@ -358,11 +357,8 @@ namespace C1.Win.C1FlexGrid
                     bool header = r < this._rows.Fixed;
                     bool selected = !header && selection.Contains(r, c);
                     object value = this[r, c];
-                    IFormattable formattable = value as IFormattable;
                     IC1EmbeddedEditor editor = this._cols[c].Editor as IC1EmbeddedEditor;
                     string text = !header && editor != null ? editor.C1EditorFormat(value, this._cols[c].Format)
-                        : !header && formattable != null && this._cols[c].Format != null
-                        ? formattable.ToString(this._cols[c].Format, CultureInfo.CurrentCulture)
                         : Convert.ToString(value);
                     e.Graphics.FillRectangle(header ? SystemBrushes.Control : selected ? SystemBrushes.Highlight : SystemBrushes.Window, rc);
                     e.Graphics.DrawRectangle(SystemPens.ControlDark, rc);
